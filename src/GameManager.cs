@@ -5,6 +5,7 @@ using System;
 using UnityEngine.SceneManagement;
 
 using System.Text;
+using ZKWCryptoPlayerPrefs;
 
 /// <summary>
 /// Scene-level controller that drives the game through GameState values. FixedUpdate and Update
@@ -247,9 +248,8 @@ public class GameManager : MonoBehaviour
 
     public void OnContinueButtonClick()
     {
-        // DebitBalance both checks and charges. ApplyContinue then calls DebitBalance again with
-        // the same price.
-        if (CurrencyController.DebitBalance(continuePrice))
+        int currentBalance = CurrencyController.GetBalance();
+        if (currentBalance >= continuePrice)
         {
             ApplyContinue();
         }
@@ -350,12 +350,13 @@ public class GameManager : MonoBehaviour
         var ySize = MapManager.instance.ySize;
         var mapTiles = MapManager.instance.mapTiles;
         MapTile mTile;
+        int weight = mapTile.weight;
         for(int x = 0; x < size; x++)
         {
             for (int y = 0; y < ySize; y++)
             {
                 mTile = mapTiles[x, y];
-                if(mTile.weight == mapTile.weight)
+                if(mTile.weight == weight)
                 {
                     mTile.ExplodeByHammerBooster();
                 }
@@ -720,6 +721,7 @@ public class GameManager : MonoBehaviour
     {
         SetDayNight();
         MapManager.instance.CreateBoard();
+        LoadGameJson();
         MapManager.instance.CreateNextFigure();
         Instance.ChangeState(GameState.GamersTurn);
     }
@@ -796,13 +798,12 @@ public class GameManager : MonoBehaviour
 
     private void StateHandlerGameOver()
     {
+        // Reported before the board is cleared, so GetMaxWeightOnMap reads the game's tiles.
+        ReportData();
         MapManager.instance.ClearMapTiles();
         MapManager.instance.ClearMapTileNextFigure();
         Instance.SaveGame0();
         DialogController.instance.ShowDialog(DialogType.Win, DialogShow.STACK);
-        // Reporting runs after the board is cleared. GetMaxWeightOnMap then reads the cleared
-        // board, which affects what is reported.
-        ReportData();
     }
 
     private void StateHandlerWin2048()
@@ -818,7 +819,7 @@ public class GameManager : MonoBehaviour
         // equals the best score.
         if (BestScoreController.GetBalance() == ScoreController.GetBalance())
         {
-            GSControler.instance.ReportScore(ScoreController.GetBalance(), GameManager.CurrentMode);
+            GoogleGameServices.instance.ReportScore(ScoreController.GetBalance(), GameManager.CurrentMode);
         }
         int maxWeightOnMap = MapManager.instance.GetMaxWeightOnMap();
         // The max weight is sent only when it beats the highest value ever reported, and it is
@@ -826,7 +827,7 @@ public class GameManager : MonoBehaviour
         if(maxWeightOnMap > Prefs.maxWeightOnMapReported)
         {
             Prefs.maxWeightOnMapReported = maxWeightOnMap;
-            GSControler.instance.ReportScore(maxWeightOnMap, GameMode.NONE);
+            GoogleGameServices.instance.ReportScore(maxWeightOnMap, GameMode.NONE);
         }
     }
 

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.SocialPlatforms;
 
 public class GoogleGameServices {
+    public static GoogleGameServices instance;
     /// <summary>
     /// Static state, so every instance shares the login state.
     /// </summary>

@@ -21,6 +21,7 @@ public class MainController : BaseController
     protected override void Start()
     {
         base.Start();
+        DailyRewardController.Instance.DayCheck();
 
         if (!Prefs.firstTutorialPanelState)
             return;

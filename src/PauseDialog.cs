@@ -38,7 +38,7 @@ public class PauseDialog : Dialog
 
     public void OnUILeaderBoard()
     {
-        GSControler.instance.ShowLeaderboard();
+        GoogleGameServices.instance.ShowLeaderboard();
     }
 
     public void OnDayNightClick()

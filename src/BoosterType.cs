@@ -1,0 +1,6 @@
+public enum BoosterType
+{
+    HAMMER,
+    SHUFFLE,
+    SAME_NUMBER
+}

@@ -1,0 +1,11 @@
+using System;
+
+public static class TimeProvider
+{
+    public static DateTime LastReceovedDateTime;
+
+    public static void ReceiveDateTimeNow()
+    {
+        LastReceovedDateTime = DateTime.Now;
+    }
+}
