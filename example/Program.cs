@@ -15,7 +15,8 @@ public static class Program
 
     public static int Main(string[] args)
     {
-        Start(Environment.GetEnvironmentVariable("PLAYERPREFS_FILE") ?? "game.prefs.json");
+        Engine.UsePrefsFile(Environment.GetEnvironmentVariable("PLAYERPREFS_FILE") ?? "game.prefs.json");
+        Start();
         Console.WriteLine(Screen());
 
         string line;
@@ -43,9 +44,8 @@ public static class Program
     /// <summary>
     /// Loads the main scene, as the player does by opening the game, and runs it to the first turn.
     /// </summary>
-    public static void Start(string prefsPath)
+    public static void Start()
     {
-        Engine.UsePrefsFile(prefsPath);
         Engine.RegisterScene(0, SceneBuilder.Build);
         SceneManager.LoadScene(0);
         Settle();
