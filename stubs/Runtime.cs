@@ -205,7 +205,7 @@ namespace UnityEngine
 
         public static void LogException(Exception exception)
         {
-            Log(exception.GetType().Name + ": " + exception.Message + exception.StackTrace);
+            Log(exception.GetType().Name + ": " + exception.Message);
         }
     }
 
