@@ -7,11 +7,6 @@ namespace GoogleMobileAds.Api
     {
         public class Builder
         {
-            public Builder AddTestDevice(string deviceId)
-            {
-                return this;
-            }
-
             public AdRequest Build()
             {
                 return new AdRequest();
@@ -23,11 +18,6 @@ namespace GoogleMobileAds.Api
     {
         public string Type { get; set; }
         public double Amount { get; set; }
-    }
-
-    public class AdFailedToLoadEventArgs : EventArgs
-    {
-        public string Message { get; set; }
     }
 
     public class RewardBasedVideoAd
@@ -47,17 +37,12 @@ namespace GoogleMobileAds.Api
             }
         }
 
-        public event EventHandler<EventArgs> OnAdLoaded;
-#pragma warning disable CS0067
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-#pragma warning restore CS0067
         public event EventHandler<Reward> OnAdRewarded;
         public event EventHandler<EventArgs> OnAdClosed;
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
             loaded = true;
-            OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
 
         public bool IsLoaded()
@@ -110,11 +95,6 @@ namespace GoogleMobileAds.Api
             }
             UnityEngine.Debug.Log("[Ads] Interstitial");
             ShownCount++;
-            loaded = false;
-        }
-
-        public void Destroy()
-        {
             loaded = false;
         }
     }

@@ -49,7 +49,6 @@ namespace UnityStandIn
             {
                 RectTransform rt = clone.AddComponent<RectTransform>();
                 rt.sizeDelta = rect.sizeDelta;
-                rt.anchoredPosition = rect.anchoredPosition;
             }
             Transform to = clone.transform;
             to.localPosition = from.localPosition;

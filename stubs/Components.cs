@@ -55,7 +55,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled = true;
-        public int sortingOrder;
         Material sharedMaterial;
 
         public Material material
@@ -74,7 +73,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
 
         public override Bounds bounds
         {
@@ -89,9 +87,6 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         public List<Vector3> positions = new List<Vector3>();
-        public Color startColor = Color.white;
-        public Color endColor = Color.white;
-        public float widthMultiplier = 1f;
 
         public int positionCount
         {
@@ -107,16 +102,6 @@ namespace UnityEngine
         {
             for (int i = 0; i < points.Length && i < positions.Count; i++) positions[i] = points[i];
         }
-
-        public void SetPosition(int index, Vector3 point)
-        {
-            positions[index] = point;
-        }
-
-        public Vector3 GetPosition(int index)
-        {
-            return positions[index];
-        }
     }
 
     /// <summary>
@@ -126,18 +111,12 @@ namespace UnityEngine
     {
         public List<string> triggers = new List<string>();
         public string currentState;
-        public float speed = 1f;
         public bool playing;
 
         public void SetTrigger(string name)
         {
             triggers.Add(name);
             playing = true;
-        }
-
-        public void ResetTrigger(string name)
-        {
-            triggers.Remove(name);
         }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
@@ -150,14 +129,6 @@ namespace UnityEngine
         {
             playing = false;
         }
-
-        public void SetBool(string name, bool value)
-        {
-        }
-
-        public void SetInteger(string name, int value)
-        {
-        }
     }
 
     /// <summary>
@@ -165,20 +136,12 @@ namespace UnityEngine
     /// </summary>
     public class Camera : Behaviour
     {
-        public float orthographicSize = 5f;
-        public Color backgroundColor = Color.black;
-
         public static Camera main
         {
             get { return GameObject.FindWithTag("MainCamera")?.GetComponent<Camera>(); }
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            return position;
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
         {
             return position;
         }
@@ -245,20 +208,6 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
-        public float volume = 1f;
-        public bool loop;
-        public bool mute;
-
-        public void Play()
-        {
-            if (clip != null) PlayOneShot(clip);
-        }
-
-        public void Stop()
-        {
-        }
-
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
         {
             Engine.PlayedSounds.Add(clip.name);

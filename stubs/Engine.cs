@@ -37,7 +37,6 @@ namespace UnityStandIn
             public MonoBehaviour owner;
             public string method;
             public float due;
-            public float repeat;
         }
 
         // ---------- host controls ----------
@@ -350,29 +349,17 @@ namespace UnityStandIn
 
         // ---------- Invoke ----------
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float delay)
         {
-            invokes.Add(new Invocation { owner = owner, method = method, due = time + delay, repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(i => ReferenceEquals(i.owner, owner) && i.method == method);
+            invokes.Add(new Invocation { owner = owner, method = method, due = time + delay });
         }
 
         static void RunInvokes()
         {
             foreach (Invocation invocation in invokes.Where(i => i.due <= time + 1e-4f).OrderBy(i => i.due).ToList())
             {
-                if (invocation.repeat > 0) invocation.due += invocation.repeat;
-                else invokes.Remove(invocation);
-                if (invocation.owner.destroyed) invokes.Remove(invocation);
-                else Send(invocation.owner, invocation.method);
+                invokes.Remove(invocation);
+                if (!invocation.owner.destroyed) Send(invocation.owner, invocation.method);
             }
         }
 

@@ -87,11 +87,6 @@ namespace UnityEngine
             if (!IsNull(obj)) Engine.QueueDestroy(obj, Time.time + t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (!IsNull(obj)) Engine.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -325,11 +320,6 @@ namespace UnityEngine
             get { return parentTransform == null ? this : parentTransform.root; }
         }
 
-        public int childCount
-        {
-            get { return children.Count; }
-        }
-
         public void SetParent(Transform newParent)
         {
             SetParent(newParent, true);
@@ -365,11 +355,6 @@ namespace UnityEngine
             return current;
         }
 
-        public void Translate(Vector3 translation)
-        {
-            position += translation;
-        }
-
         public IEnumerator GetEnumerator()
         {
             return children.ToList().GetEnumerator();
@@ -388,7 +373,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta = new Vector2(100f, 100f);
-        public Vector2 anchoredPosition;
 
         public Rect rect
         {
@@ -442,11 +426,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public bool isActiveAndEnabled
-        {
-            get { return enabled && gameObject.activeInHierarchy; }
-        }
     }
 
     public class MonoBehaviour : Behaviour
@@ -457,27 +436,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            Engine.AddInvoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Engine.AddInvoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            Engine.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Engine.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Engine.IsInvoking(this, methodName);
+            Engine.AddInvoke(this, methodName, time);
         }
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -495,11 +454,6 @@ namespace UnityEngine
             Engine.StopCoroutines(this, routine);
         }
 
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this, null);
-        }
-
         public static void print(object message)
         {
             Debug.Log(message);
@@ -508,10 +462,6 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject
-        {
-            return (T)Activator.CreateInstance(typeof(T), true);
-        }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -535,17 +485,5 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public class SerializeField : Attribute
     {
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TooltipAttribute : Attribute
-    {
-        public TooltipAttribute(string tooltip) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class RangeAttribute : Attribute
-    {
-        public RangeAttribute(float min, float max) { }
     }
 }

@@ -75,36 +75,12 @@ namespace UnityEngine
             get { return Engine.FixedDeltaTime; }
         }
 
-        public static float fixedDeltaTime
-        {
-            get { return Engine.FixedDeltaTime; }
-        }
-
-        public static float unscaledDeltaTime
-        {
-            get { return Engine.FixedDeltaTime; }
-        }
-
-        public static float timeScale = 1f;
-
-        public static int frameCount
-        {
-            get { return Engine.frameCount; }
-        }
-
-        public static float realtimeSinceStartup
-        {
-            get { return Engine.time; }
-        }
     }
 
     public enum KeyCode
     {
         None,
-        Escape,
-        Space,
-        Return,
-        Mouse0
+        Escape
     }
 
     public enum TouchPhase
@@ -120,7 +96,6 @@ namespace UnityEngine
     {
         public Vector2 position;
         public TouchPhase phase;
-        public int fingerId;
     }
 
     public static class Input
@@ -138,11 +113,6 @@ namespace UnityEngine
         public static Touch[] touches
         {
             get { return Engine.touches; }
-        }
-
-        public static bool anyKeyDown
-        {
-            get { return Engine.keysDown.Count > 0 || Engine.mouseDown; }
         }
 
         public static Touch GetTouch(int index)
@@ -170,15 +140,6 @@ namespace UnityEngine
             return Engine.keysDown.Contains(key);
         }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return Engine.keysDown.Contains(key);
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return false;
-        }
     }
 
     public static class Debug
@@ -186,16 +147,6 @@ namespace UnityEngine
         public static void Log(object message)
         {
             Engine.LogLines.Add(message == null ? "Null" : message.ToString());
-        }
-
-        public static void LogFormat(string format, params object[] args)
-        {
-            Log(string.Format(format, args));
-        }
-
-        public static void LogWarning(object message)
-        {
-            Log(message);
         }
 
         public static void LogError(object message)
@@ -221,21 +172,9 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static int targetFrameRate = -1;
-
         public static RuntimePlatform platform
         {
             get { return Engine.Platform; }
-        }
-
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
-        public static string persistentDataPath
-        {
-            get { return Path.GetTempPath(); }
         }
 
         public static void Quit()
@@ -260,8 +199,6 @@ namespace UnityEngine
     public static class Screen
     {
         public static int sleepTimeout = SleepTimeout.SystemSetting;
-        public static int width = 1080;
-        public static int height = 1920;
     }
 
     /// <summary>
@@ -272,7 +209,6 @@ namespace UnityEngine
         class Store
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -296,17 +232,6 @@ namespace UnityEngine
             store.ints[key] = value;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return store.floats.TryGetValue(key, out float value) ? value : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            DeleteKey(key);
-            store.floats[key] = value;
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             return store.strings.TryGetValue(key, out string value) ? value : defaultValue;
@@ -318,15 +243,9 @@ namespace UnityEngine
             store.strings[key] = value;
         }
 
-        public static bool HasKey(string key)
-        {
-            return store.ints.ContainsKey(key) || store.floats.ContainsKey(key) || store.strings.ContainsKey(key);
-        }
-
         public static void DeleteKey(string key)
         {
             store.ints.Remove(key);
-            store.floats.Remove(key);
             store.strings.Remove(key);
         }
 
@@ -388,7 +307,7 @@ namespace UnityEngine
     /// <summary>
     /// Reads file:// and http:// URLs at once.
     /// </summary>
-    public class WWW : CustomYieldInstruction, IDisposable
+    public class WWW : CustomYieldInstruction
     {
         public byte[] bytes = new byte[0];
         public string error;
@@ -420,16 +339,6 @@ namespace UnityEngine
             get { return false; }
         }
 
-        public bool isDone
-        {
-            get { return true; }
-        }
-
-        public string text
-        {
-            get { return System.Text.Encoding.UTF8.GetString(bytes); }
-        }
-
         public Texture2D texture
         {
             get
@@ -439,10 +348,6 @@ namespace UnityEngine
                 return texture;
             }
         }
-
-        public void Dispose()
-        {
-        }
     }
 }
 
@@ -451,8 +356,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         bool authenticated { get; }
-        string userName { get; }
-        string id { get; }
         void Authenticate(Action<bool> callback);
     }
 
@@ -466,28 +369,14 @@ namespace UnityEngine.SocialPlatforms
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public int buildIndex;
-        public string name;
-    }
-
     public static class SceneManager
     {
-        static int activeScene;
-
         /// <summary>
         /// As in Unity, the scene loads at the start of the next frame.
         /// </summary>
         public static void LoadScene(int sceneBuildIndex)
         {
-            activeScene = sceneBuildIndex;
             Engine.QueueScene(sceneBuildIndex);
-        }
-
-        public static Scene GetActiveScene()
-        {
-            return new Scene { buildIndex = activeScene, name = "Scene" + activeScene };
         }
     }
 }
