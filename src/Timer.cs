@@ -9,14 +9,12 @@ public class Timer
 {
     public class Task
     {
-        public MonoBehaviour owner;
         public Coroutine coroutine;
     }
 
     public static Task Schedule(MonoBehaviour owner, float seconds, Action action)
     {
         Task task = new Task();
-        task.owner = owner;
         task.coroutine = owner.StartCoroutine(Run(seconds, action));
         return task;
     }

@@ -8,10 +8,10 @@ public class iTween : MonoBehaviour
 {
     static readonly List<iTween> running = new List<iTween>();
 
-    GameObject target;
     bool isMove;
     Vector3[] points;
     float duration;
+    float pathLength;
     float speed;
     float delay;
     float elapsed;
@@ -61,7 +61,7 @@ public class iTween : MonoBehaviour
     {
         foreach (iTween tween in running.ToArray())
         {
-            if (ReferenceEquals(tween.target, target))
+            if (ReferenceEquals(tween.gameObject, target))
             {
                 tween.Halt();
             }
@@ -81,7 +81,7 @@ public class iTween : MonoBehaviour
         int count = 0;
         foreach (iTween tween in running)
         {
-            if (ReferenceEquals(tween.target, target) && !tween.finished && !tween.stopped)
+            if (ReferenceEquals(tween.gameObject, target) && !tween.finished && !tween.stopped)
             {
                 count++;
             }
@@ -102,13 +102,12 @@ public class iTween : MonoBehaviour
     {
         foreach (iTween old in running.ToArray())
         {
-            if (ReferenceEquals(old.target, target) && old.isMove == isMove)
+            if (ReferenceEquals(old.gameObject, target) && old.isMove == isMove)
             {
                 old.Halt();
             }
         }
         iTween tween = target.AddComponent<iTween>();
-        tween.target = target;
         tween.isMove = isMove;
         tween.points = points;
         tween.duration = args.ContainsKey("time") ? Convert.ToSingle(args["time"]) : 1f;
@@ -153,7 +152,7 @@ public class iTween : MonoBehaviour
             Finish();
             return;
         }
-        float distance = t * PathLength();
+        float distance = t * pathLength;
         for (int i = 1; i < points.Length; i++)
         {
             float segment = Vector3.Distance(points[i - 1], points[i]);
@@ -173,9 +172,10 @@ public class iTween : MonoBehaviour
         full[0] = isMove ? transform.position : transform.localScale;
         Array.Copy(points, 0, full, 1, points.Length);
         points = full;
+        pathLength = PathLength();
         if (speed > 0f)
         {
-            duration = PathLength() / speed;
+            duration = pathLength / speed;
         }
     }
 
