@@ -115,11 +115,13 @@ public class MapTile : MonoBehaviour
     }
 
     /// <summary>
-    /// Redraws the new weight with a pop; the tile counts as changed, so Merging can keep it.
+    /// Redraws the new weight with a pop; the tile counts as changed, so Merging can keep it. A cell
+    /// left empty dies, so the tiles above it fall in AnimExplode.
     /// </summary>
     public void ExplodeByShuffleBooster()
     {
         isLastChangedWeight = true;
+        dead = weight == 0;
         UpdateWeightAndColor();
         transform.localScale = defaultScale * 1.2f;
         iTween.ScaleTo(gameObject, defaultScale, SCALE_TIME_FOR_HAMMER_BOOSTER);

@@ -6,6 +6,12 @@ public class RewardedVideoDialog : Dialog
     public Text amountText;
     public Text messageText;
 
+    protected override void Start()
+    {
+        base.Start();
+        SetAmount(ConfigController.Config.rewardedVideoAmount);
+    }
+
     public void SetAmount(int amount)
     {
         amountText.text = amount.ToString();

@@ -88,7 +88,7 @@ public class CoinsTests
     public void ShuffleMovesWeightsWithPopThenMerges()
     {
         GameManager game = Start(100);
-        Play.Board(Five.Select(y => Five.Select(x => 1 + x * y % 2).ToArray()).ToArray());
+        Play.Board(Five.Select(y => Five.Select(x => y < 2 ? 0 : 1 + x * y % 2).ToArray()).ToArray());
         int[] before = All();
         Program.Click("GameManager", "OnShuffleButtonClick", new object[0]);
         Assert.NotEqual(before, All());
@@ -99,7 +99,8 @@ public class CoinsTests
 
         Program.Settle();
         Assert.True(ScoreController.GetBalance() > 0);
-        Assert.True(All().Count(w => w > 0) < 25);
+        Assert.True(All().Count(w => w > 0) < 15);
+        Assert.All(Five.Skip(1), y => Assert.All(Five, x => Assert.True(Play.Row(y)[x] == 0 || Play.Row(y - 1)[x] > 0)));
         Assert.Equal(GameState.GamersTurn, game.CurrentState);
     }
 

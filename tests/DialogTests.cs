@@ -167,12 +167,14 @@ public class DialogTests
         Play.Start();
         Play.Do("show RewardedVideo");
         var v = Play.Dialog<RewardedVideoDialog>();
-        v.SetAmount(20);
         Assert.Equal("20", v.amountText.text);
         Assert.Equal("Watch a video and get 20 coins", v.messageText.text);
         Play.Do("click RewardedVideoDialog Claim");
         Assert.Equal("", Open());
         Assert.Equal(20, CurrencyController.GetBalance());
+        Play.Do("show RewardedVideo");
+        Play.Do("click RewardedVideoDialog Claim");
+        Assert.Equal(40, CurrencyController.GetBalance());
     }
 
     [Fact]
