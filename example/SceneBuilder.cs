@@ -175,6 +175,8 @@ public static class SceneBuilder
         rate.subPanel2.SetActive(false);
         rate.rateButtonGO = Make("RateButton", rate.transform);
         rate.rateButtonGO.SetActive(false);
+        rate.plus100StarsGO = Make("Plus100Stars", rate.transform);
+        rate.plus100StarsGO.AddComponent<RubyFly>();
 
         var settings = Prefab<SettingsDialog>(dialogs, DialogType.Settings);
         settings.toggleCircle = Make("Circle", settings.transform).AddComponent<Toggle>();

@@ -44,7 +44,7 @@ public class FriendAvatars : MonoBehaviour {
 			}
 
 			int currentIndexLevel = friendLevels[globalIndex];
-			if (currentIndexLevel <= 50)
+			if (currentIndexLevel >= 1 && currentIndexLevel <= 50)
 			{
 				//create gameobject
 				Transform aLevel = levelsTransform.GetChild(currentIndexLevel - 1);

@@ -418,6 +418,7 @@ public class MapManager : MonoBehaviour
 
         MapTile mapTile, tmpMapTile;
         float flyTime = 0f;
+        float longestFlyTime = 0f;
         List<int> deltaColumnList = new List<int>();
 
         for (int x = 0; x < xSize; x++)
@@ -495,6 +496,7 @@ public class MapManager : MonoBehaviour
                 if(mapTile.needFlyColumns > 0)
                 {
                     flyTime = mapTile.needFlyColumns * flyOneMapTile;
+                    if (flyTime > longestFlyTime) longestFlyTime = flyTime;
 
                     Vector3 oldTilePos = mapTile.transform.position;
                     float needFlyColumns = mapTile.needFlyColumns;
@@ -511,9 +513,8 @@ public class MapManager : MonoBehaviour
             }
         }
 
-        // flyTime holds only the last tile's duration, not the longest, so NextTurn can fire
-        // before a longer fall ends.
-        Invoke("NextTurn", flyTime);
+        // NextTurn waits for the longest fall, so no move check runs while a tile is still falling.
+        Invoke("NextTurn", longestFlyTime);
     }
 
     private void NextTurn()
@@ -752,8 +753,8 @@ public class MapManager : MonoBehaviour
                 {
                     tile1 = mapTiles[i + 1, k];
                     // Collects every tile that has at least one equal orthogonal neighbour,
-                    // anywhere on the board, not only the tiles connected to one group. Contains
-                    // stops a tile from being added twice.
+                    // anywhere on the board; only tile0's group is kept below. Contains stops a
+                    // tile from being added twice.
                     if (CompareMapTile(tile, tile1) && !mapTileList.Contains(tile))
                     {
                         mapTileList.Add(tile);
@@ -789,8 +790,6 @@ public class MapManager : MonoBehaviour
             }
         }
 
-        AddScore(mapTileList);
-
         // The tile that kept its value is the one changed most recently, meaning the dropped or
         // fallen tile. If none in the list is flagged, tile0 stays null and the lines below throw.
         foreach (var tileCur in mapTileList)
@@ -802,9 +801,30 @@ public class MapManager : MonoBehaviour
             }
         }
 
-        // The flags are cleared only after tile0 is chosen, because clearing them first would
+        // Only the group joined to tile0 through equal neighbours merges now; another group keeps
+        // its flagged tile and merges on the next pass.
+        List<MapTile> group = new List<MapTile> { tile0 };
+        for (int g = 0; g < group.Count; g++)
+        {
+            foreach (var tileCur in mapTileList)
+            {
+                if (!group.Contains(tileCur) && tileCur.weight == group[g].weight
+                    && Mathf.Abs(tileCur.row - group[g].row) + Mathf.Abs(tileCur.column - group[g].column) == 1)
+                {
+                    group.Add(tileCur);
+                }
+            }
+        }
+        mapTileList = group;
+
+        AddScore(mapTileList);
+
+        // The group's flags are cleared only after tile0 is chosen, because clearing them first would
         // leave nothing to select.
-        ClearMapTiles_IsLastChangedWeight();
+        foreach (var tileCur in mapTileList)
+        {
+            tileCur.isLastChangedWeight = false;
+        }
 
         mapTileList.Remove(tile0);
         foreach (var tileCur in mapTileList)

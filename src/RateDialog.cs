@@ -78,9 +78,9 @@ public class RateDialog : Dialog
         {
             return;
         }
-        // Later clicks return early, so Close runs once.
+        // Later clicks return early, so the bonus flies and is paid once; ClaimEffect closes the dialog.
         isClickedOnCollectButton = true;
-        Close();
+        ClaimEffect();
     }
 
     void ClaimEffect()

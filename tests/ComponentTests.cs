@@ -107,7 +107,7 @@ public class ComponentTests
         File.WriteAllBytes(png, bytes);
         var cached = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
         CGameState.friendAvatars[1] = cached;
-        FaceController.SetFriends($"file://{png}|file:///tmp/missing.png|file://{png}", "1|1|2");
+        FaceController.SetFriends($"file://{png}|file:///tmp/missing.png|file://{png}|file://{png}", "1|1|0|2");
         var levels = new GameObject("Levels").transform;
         new GameObject("L1").transform.SetParent(levels);
         new GameObject("L2").transform.SetParent(levels);

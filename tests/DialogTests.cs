@@ -111,10 +111,12 @@ public class DialogTests
         Assert.Equal(new[] { "market://details?id=" + ConfigController.Config.androidPackageID }, Engine.OpenedUrls);
         Assert.True(r.subPanel2.activeSelf);
         Assert.True(Prefs.ratePanelState);
+        int coins = CurrencyController.GetBalance();
         r.Claim();
         r.Claim();
         Program.Settle();
         Assert.Equal("Win", Open());
+        Assert.Equal(coins + 100, CurrencyController.GetBalance());
     }
 
     [Theory]

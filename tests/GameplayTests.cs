@@ -70,6 +70,19 @@ public class GameplayTests
     }
 
     [Fact]
+    public void SeparatePairsMergeEachIntoItsOwnFallenTile()
+    {
+        Play.Start();
+        Play.Board(R(0, 5), R(0, 3, 5), R(3, 2, 1));
+        Play.Map.mapTiles[1, 0].ExplodeByHammerBooster();
+        Play.Map.AnimExplode();
+        Program.Settle();
+        Assert.Equal(new[] { 0, 4, 1, 0, 0 }, Play.Row(0));
+        Assert.Equal(new[] { 0, 6, 0, 0, 0 }, Play.Row(1));
+        Assert.Equal(GameState.GamersTurn, GameManager.Instance.CurrentState);
+    }
+
+    [Fact]
     public void FullBoardWithoutMergeEndsTheGameOnTheMode8Board()
     {
         Play.Start();
@@ -145,16 +158,21 @@ public class GameplayTests
     [InlineData(0, 2, 2)]
     public void TilesAboveFallOverSeveralGaps(int gap1, int gap2, int bottom)
     {
-        Play.Start();
-        Play.Board(R(5), R(4), R(3), R(2), R(1));
+        GameManager game = Play.Start();
+        Play.Board(R(5), R(4), R(3), R(2, 6), R(1, 7));
         MapTile[,] m = Play.Map.mapTiles;
         m[0, gap1].ExplodeByHammerBooster();
         m[0, gap2].ExplodeByHammerBooster();
+        m[1, 0].ExplodeByHammerBooster();
+        game.ChangeState(GameState.Busy);
         Play.Map.AnimExplode();
         Assert.Equal(m[1, 3].transform.position.y, m[0, 1].transform.position.y, 3);
         Assert.Equal(m[1, 4].transform.position.y, m[0, 2].transform.position.y, 3);
+        Engine.Run(0.07f);
+        Assert.Equal(GameState.Busy, game.CurrentState);
         Program.Settle();
         Assert.Equal(new[] { bottom, 4, 5, 0, 0 }, Enumerable.Range(0, 5).Select(y => m[0, y].weight));
+        Assert.Equal(6, m[1, 0].weight);
         Assert.Equal(m[1, 2].transform.position.y, m[0, 2].transform.position.y, 3);
     }
 
