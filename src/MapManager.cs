@@ -819,8 +819,8 @@ public class MapManager : MonoBehaviour
 
         AddScore(mapTileList);
 
-        // The group's flags are cleared only after tile0 is chosen, because clearing them first would
-        // leave nothing to select.
+        // The group's flags are cleared only after tile0 is chosen, because clearing them first
+        // would leave nothing to select.
         foreach (var tileCur in mapTileList)
         {
             tileCur.isLastChangedWeight = false;
