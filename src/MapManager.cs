@@ -808,7 +808,7 @@ public class MapManager : MonoBehaviour
         {
             foreach (var tileCur in mapTileList)
             {
-                if (!group.Contains(tileCur) && tileCur.weight == group[g].weight
+                if (!group.Contains(tileCur) && CompareMapTile(tileCur, group[g])
                     && Mathf.Abs(tileCur.row - group[g].row) + Mathf.Abs(tileCur.column - group[g].column) == 1)
                 {
                     group.Add(tileCur);

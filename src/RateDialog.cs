@@ -78,7 +78,8 @@ public class RateDialog : Dialog
         {
             return;
         }
-        // Later clicks return early, so the bonus flies and is paid once; ClaimEffect closes the dialog.
+        // Later clicks return early, so the bonus flies and is paid once; ClaimEffect closes the
+        // dialog.
         isClickedOnCollectButton = true;
         ClaimEffect();
     }
