@@ -168,11 +168,11 @@ public class GameManager : MonoBehaviour
         }
 
         int currentBalance = CurrencyController.GetBalance();
-        // The balance is only checked here. Coins are debited later, in ApplyHummer, once a tile
+        // The balance is only checked here. Coins are debited later, in ApplyHammer, once a tile
         // is tapped, so cancelling costs nothing.
         if (currentBalance >= this.hammerPrice)
         {
-            this.ActivateHummer();
+            this.ActivateHammer();
             this.ChangeState(GameState.GamersBoosterTurnHammer);
             return;
         }
@@ -298,9 +298,9 @@ public class GameManager : MonoBehaviour
         this.ShuffleButtonGO.transform.localScale = new Vector3(1f, 1f, 1f);
     }
 
-    private void ActivateHummer()
+    private void ActivateHammer()
     {
-        print("[ActivateHummer]");
+        print("[ActivateHammer]");
         this.HammerButtonGO.transform.localScale = new Vector3(0.85f, 0.85f, 1f);
     }
 
@@ -311,9 +311,9 @@ public class GameManager : MonoBehaviour
         this.HammerButtonGO.transform.localScale = new Vector3(1f, 1f, 1f);
     }
 
-    private void ApplyHummer(MapTile mapTile)
+    private void ApplyHammer(MapTile mapTile)
     {
-        print("[ApplyHummer]");
+        print("[ApplyHammer]");
         CurrencyController.DebitBalance(this.hammerPrice);this.hammerPrice *= 2;
         this.UIUpdateBoosterPrices();
         mapTile.ExplodeByHammerBooster();
@@ -740,7 +740,7 @@ public class GameManager : MonoBehaviour
         MapTile mapTile = GetMapTileInStateGamersBoosterTurn();
         if (mapTile != null)
         {
-            this.ApplyHummer(mapTile);
+            this.ApplyHammer(mapTile);
         }
     }
 
