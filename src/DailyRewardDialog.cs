@@ -31,7 +31,7 @@ public class DailyRewardDialog : Dialog {
     protected override void Start()
     {
         // Last valid cell index; set before the steps below read it.
-        MAX_DAY_ID = (int)cellDailyRewardList.Count - 1;
+        MAX_DAY_ID = cellDailyRewardList.Count - 1;
 
         base.Start();
 
@@ -83,13 +83,13 @@ public class DailyRewardDialog : Dialog {
 
         for (int i = 0; i < claimQuantity; i++)
         {
-            GameObject gameObj = Instantiate(rubyFly) as GameObject;
+            GameObject gameObj = Instantiate(rubyFly);
             gameObj.transform.position = waypoints[0];
             gameObj.transform.localScale = 0.5f * Vector3.one;
 
 			// The remainder goes to the last fly so the total matches: 10 over 3 gives 3, 3, 4.
 			if (i == claimQuantity - 1)
-				bonusQuantity += (int)cellDailyReward.stars % claimQuantity;
+				bonusQuantity += cellDailyReward.stars % claimQuantity;
 
 			iTween.MoveTo(gameObj, iTween.Hash("path", waypoints, "speed", 20, "oncomplete", "OnMoveCompleteWithCountRuby", "oncompleteparams", bonusQuantity));
             iTween.ScaleTo(gameObj, iTween.Hash("scale", 0.7f * Vector3.one, "time", 0.3f));

@@ -49,7 +49,7 @@ public class FriendAvatars : MonoBehaviour {
 				//create gameobject
 				Transform aLevel = levelsTransform.GetChild(currentIndexLevel - 1);
 
-				GameObject go = Instantiate(friendAvatarPrefab) as GameObject;
+				GameObject go = Instantiate(friendAvatarPrefab);
 				go.transform.SetParent(transform);
 				// This centres the group. With 3 friends on a level, the x offsets are -0.1, 0 and
 				// 0.1.

@@ -705,7 +705,7 @@ public class MapManager : MonoBehaviour
                 targetGo.position
             };
 
-        GameObject flyGameObj = Instantiate(rubyFly) as GameObject;
+        GameObject flyGameObj = Instantiate(rubyFly);
         flyGameObj.transform.SetParent(rubyFlyCanvasTr); // установить FlyCanvas
         flyGameObj.transform.position = pathForMove[0];
         flyGameObj.transform.localScale = Vector3.one;
