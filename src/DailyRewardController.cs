@@ -64,10 +64,9 @@ public class DailyRewardController : MonoBehaviour
         DateTime PrevDate;
         if (DateTime.TryParse(oldDate, out PrevDate))
         {
-            DateTime lastTime = Convert.ToDateTime(oldDate);
             // Days counts whole days only: 23 hours since the last date gives 0, and 25 hours
             // gives 1.
-            return curDate.Subtract(lastTime).Days;
+            return curDate.Subtract(PrevDate).Days;
         }
         else
         {

@@ -148,8 +148,7 @@ public class DailyRewardDialog : Dialog {
     void WriteLastDateReward()
     {
         DateTime lastDate = TimeProvider.LastReceovedDateTime;
-        string wrireString = System.Convert.ToString(lastDate);
-        Prefs.dailyRewardLastDate = wrireString;
+        Prefs.dailyRewardLastDate = System.Convert.ToString(lastDate);
     }
 
     void GiveGift()

@@ -292,14 +292,10 @@ public class MapManager : MonoBehaviour
     }
     public void AddScore(List<MapTile> mapTileList)
     {
-        MapTile mapTileLast = mapTileList[mapTileList.Count - 1];
-
         int sum = GetSum(mapTileList);
 
         // Score equals the plain sum of the weights. For example, merging tiles 4+4+8 credits 16.
-        int amount = sum;
-
-        ScoreController.CreditBalance(amount);
+        ScoreController.CreditBalance(sum);
 
         // если текущий счет > лучшего счета, устанавливаем текущий счет в лучший рекорд
         BestScoreController.CreditBalance(ScoreController.GetBalance());
@@ -554,7 +550,6 @@ public class MapManager : MonoBehaviour
         int sum = 0;
         MapTile mapTile;
         int count = mapTileList.Count;
-        GameObject mapTileLast = mapTileList[mapTileList.Count - 1].gameObject;
         for (int i = 0; i < count; i++)
         {
             mapTile = mapTileList[i];
@@ -695,14 +690,13 @@ public class MapManager : MonoBehaviour
         Vector3 positionStart = mapTile.transform.position;
 
         Transform rubyBalanceTr = GameObject.FindWithTag("RubyBalance").transform;
-        var targetGo = rubyBalanceTr;
 
-        Vector3 middlePoint = CUtils.GetMiddlePoint(positionStart, targetGo.position, -.4f);
+        Vector3 middlePoint = CUtils.GetMiddlePoint(positionStart, rubyBalanceTr.position, -.4f);
 
         Vector3[] pathForMove = new Vector3[]{
                 positionStart,
                 middlePoint,
-                targetGo.position
+                rubyBalanceTr.position
             };
 
         GameObject flyGameObj = Instantiate(rubyFly);
