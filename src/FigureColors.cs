@@ -66,7 +66,7 @@ public class FigureColors {
             key = key % 20;
         }
 
-        // пробуем Н AСYпire колор, если фейлимся, устанавливаем в дефолтовое значение
+        // пробуем получить колор, если фейлимся, устанавливаем в дефолтовое значение
         Color color;
         string value = String.Empty;
         if(!currentColorsDictionary.TryGetValue(key, out value)) {
