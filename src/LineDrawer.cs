@@ -139,14 +139,14 @@ public class LineDrawer : MonoBehaviour
     /// <summary>
     /// Returns -1 only for an empty list; on a tie the strict &lt; keeps the earlier index.
     /// </summary>
-    int GetNearestPosition(Vector3 point, List<Vector3> letters)
+    int GetNearestPosition(Vector3 point, List<Vector3> tilePositions)
     {
         float nearestDistance = float.MaxValue;
         int nearestIndex = -1;
 
-        for (int i = 0; i < letters.Count; i++)
+        for (int i = 0; i < tilePositions.Count; i++)
         {
-            float distance = Vector3.Distance(point, letters[i]);
+            float distance = Vector3.Distance(point, tilePositions[i]);
             if (distance < nearestDistance)
             {
                 nearestDistance = distance;
