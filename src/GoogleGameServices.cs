@@ -62,7 +62,7 @@ public class GoogleGameServices {
                 break;
         }
 
-        Social.ReportScore(score, codeId, (bool success) => { if(success) { } else { } });
+        Social.ReportScore(score, codeId, (bool success) => { });
     }
 
     public void ShowLeaderboard() {
